@@ -1,0 +1,91 @@
+// Stand-in for the Unity engine (UnityEngine.Networking.UnityWebRequest): HTTP requests over HttpClient.
+using System;
+using System.Net.Http;
+using System.Text;
+using System.Threading.Tasks;
+
+namespace UnityEngine.Networking
+{
+    public class UploadHandler : IDisposable
+    {
+        public byte[] data { get; protected set; }
+        public string contentType { get; set; }
+        public void Dispose() { }
+    }
+
+    public class UploadHandlerRaw : UploadHandler
+    {
+        public UploadHandlerRaw(byte[] data) { this.data = data; }
+    }
+
+    public class DownloadHandler : IDisposable
+    {
+        public byte[] data { get; internal set; }
+        public string text => data == null ? null : Encoding.UTF8.GetString(data);
+        public void Dispose() { }
+    }
+
+    public class DownloadHandlerBuffer : DownloadHandler { }
+
+    public class UnityWebRequestAsyncOperation : AsyncOperation
+    {
+        public UnityWebRequest webRequest { get; internal set; }
+        internal void Finish() => isDone = true;
+    }
+
+    public class UnityWebRequest : IDisposable
+    {
+        public enum Result { InProgress, Success, ConnectionError, ProtocolError, DataProcessingError }
+        static readonly HttpClient client = new HttpClient();
+        public string url, method;
+        public UploadHandler uploadHandler;
+        public DownloadHandler downloadHandler;
+        public Result result { get; private set; }
+        public string error { get; private set; }
+        public long responseCode { get; private set; }
+
+        public UnityWebRequest(string url, string method, DownloadHandler downloadHandler, UploadHandler uploadHandler)
+        {
+            this.url = url;
+            this.method = method;
+            this.downloadHandler = downloadHandler;
+            this.uploadHandler = uploadHandler;
+        }
+
+        public static UnityWebRequest Post(string url, string postData, string contentType) =>
+            new UnityWebRequest(url, "POST", new DownloadHandlerBuffer(), new UploadHandlerRaw(Encoding.UTF8.GetBytes(postData)) { contentType = contentType });
+
+        public UnityWebRequestAsyncOperation SendWebRequest()
+        {
+            var op = new UnityWebRequestAsyncOperation { webRequest = this };
+            result = Result.InProgress;
+            Task.Run(async () =>
+            {
+                try
+                {
+                    var m = new HttpRequestMessage(new HttpMethod(method), url);
+                    if (uploadHandler != null)
+                    {
+                        m.Content = new ByteArrayContent(uploadHandler.data ?? new byte[0]);
+                        if (uploadHandler.contentType != null) m.Content.Headers.TryAddWithoutValidation("Content-Type", uploadHandler.contentType);
+                    }
+                    HttpResponseMessage r = await client.SendAsync(m);
+                    responseCode = (long)r.StatusCode;
+                    byte[] body = await r.Content.ReadAsByteArrayAsync();
+                    if (downloadHandler != null) downloadHandler.data = body;
+                    if (responseCode >= 400) { error = "HTTP/1.1 " + responseCode + " " + r.ReasonPhrase; result = Result.ProtocolError; }
+                    else result = Result.Success;
+                }
+                catch (Exception e)
+                {
+                    error = e.Message;
+                    result = Result.ConnectionError;
+                }
+                op.Finish();
+            });
+            return op;
+        }
+
+        public void Dispose() { }
+    }
+}
