@@ -237,9 +237,9 @@ public class CheckAction : ActionObject, ISerializable
 			timeToWatch += float.Parse(split[1]);
 		}
 		else timeToWatch = float.Parse(input);
-		// The field then shows only the seconds part with a dot separator; 90 seconds displays as
-		// "30.00".
-		inputTime.text = (timeToWatch % 60).ToString("00.00").Replace(',','.');
+		// The field then shows minutes and seconds with a dot separator; 90 seconds displays as
+		// "01:30.00".
+		inputTime.text = Mathf.FloorToInt(timeToWatch / 60).ToString("D2") + ":" + (timeToWatch % 60).ToString("00.00").Replace(',','.');
 	}
 	public override void Triggered(string id)
 	{

@@ -1,7 +1,5 @@
 using System.IO;
 using UnityEngine;
-using ArdityLib;
-using GILES.Core;
 using VRSkillsCore;
 
 /// <summary>

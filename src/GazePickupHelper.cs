@@ -47,6 +47,7 @@ public class GazePickupHelper : MonoBehaviour
 
     void FixedUpdate()
     {
+        UpdateTargets(target);
     }
     #endregion
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using NaughtyAttributes;
-using UnityEngine.Diagnostics;
 using System.Linq;
 
 public class GetMeshInfo : MonoBehaviour

@@ -12,7 +12,7 @@ public class GlobalTagManager : pb_MonoBehaviourSingleton<GlobalTagManager>
 
     public void Save(string fileName, List<string> tags)
     {
-        // Tags are joined with a trailing newline, so GetTags returns a final empty element. A tag
+        // Every tag ends with a newline; GetTags drops the empty element after the last one. A tag
         // that contains a newline comes back split in two.
         var txt = "";
         foreach (var tag in tags)
@@ -32,6 +32,7 @@ public class GlobalTagManager : pb_MonoBehaviourSingleton<GlobalTagManager>
         var tags = new string[] { };
 
         if (globalTags.ContainsKey(fileName)) tags = globalTags[fileName].Split('\n');
+        if (tags.Length > 0) Array.Resize(ref tags, tags.Length - 1);
 
         return tags;
     }

@@ -37,7 +37,7 @@ public class GlobalTextureHolder : MonoBehaviour
     public void AddTexture(string filename, Texture2D texture)
     {
         // for some reason we got the object's name too
-        filename = filename.Replace(" (Clone)", "");
+        filename = filename.Replace("(Clone)", "").Trim();
 
         // A duplicate name destroys the passed texture, so the caller must not use it after this
         // call.
@@ -60,8 +60,7 @@ public class GlobalTextureHolder : MonoBehaviour
 
     public bool HasTexture(string filename)
     {
-        // The lookups strip "(Clone)" without its leading space and trim, which AddTexture does
-        // not do. Names should match both forms before they are used as keys.
+        // The lookups strip "(Clone)" without its leading space and trim, as AddTexture does.
         filename = filename.Replace("(Clone)", "").Trim();
         return LowRes.ContainsKey(filename);
     }

@@ -1,7 +1,6 @@
 using UnityEngine;
 using GILES.Serialization;
 using Newtonsoft.Json;
-using UnityEngine.Internal;
 
 /// <summary>
 /// Only carries a selected UserManager.User; it has no behaviour of its own.

@@ -5,13 +5,11 @@ using System.Drawing.Imaging;
 using System;
 using System.ComponentModel;
 using System.Drawing;
-using UnityEngine.Serialization;
 using System.IO;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.Rendering;
 using NaughtyAttributes;
-using UnityEngine.Assertions;
 
 /// <summary>
 /// Copies the screen area under StageManager's rect out of the "VR Skills Toolkit" window into

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Runtime.Serialization;
-using Michsky.UI.ModernUIPack;
 using UnityEngine;
 using UnityEngine.UI;
 using GILES.Interface;

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
-using EasyXR.RadialMenu;
 using NaughtyAttributes;
-using RuntimeHandle;
 using UnityEngine;
 using GILES;
 

@@ -1,11 +1,8 @@
 using System;
 using System.IO;
-using Priority_Queue;
 using UnityEngine;
 using ICSharpCode.SharpZipLib.Zip;
 using NaughtyAttributes;
-using RuntimeGIZMOS;
-using Unity.Collections.LowLevel.Unsafe;
 using UnityEngine.UI;
 using GILES;
 

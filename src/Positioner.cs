@@ -1,0 +1,6 @@
+using UnityEngine;
+
+// Marks an imported CAD part as movable by the editor's positioning tools.
+public class Positioner : MonoBehaviour
+{
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public static class RectTransformExtensions
+{
+    public static void SetWidth(this RectTransform rt, float width)
+    {
+        rt.sizeDelta = new Vector2(width, rt.sizeDelta.y);
+    }
+
+    public static void SetHeight(this RectTransform rt, float height)
+    {
+        rt.sizeDelta = new Vector2(rt.sizeDelta.x, height);
+    }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+// Lets the editor rename an imported model.
+public class RenameObject : MonoBehaviour
+{
+}
