@@ -63,11 +63,12 @@ public class SoundAction : ActionObject, ISerializable
         foreach (Text t in GameObject.FindObjectOfType<pb_PrefabBrowser>().Sounds.transform
                      .GetComponentsInChildren<Text>()) selector.options.Add(new Dropdown.OptionData(t.text));
         // Selects the first option first, so an unmatched saved sound falls back to option 0.
+        string saved = selectedSound; // OnDropdownChanged(0) overwrites selectedSound
         OnDropdownChanged(0);
-        if (!string.IsNullOrEmpty(selectedSound))
+        if (!string.IsNullOrEmpty(saved))
         {
             for (int i = 0; i < selector.options.Count; i++)
-                if (selector.options[i].text == selectedSound)
+                if (selector.options[i].text == saved)
                 {
                     selector.value = i;
                     OnDropdownChanged(i);

@@ -61,4 +61,12 @@ public static class Level
         box.AddComponent<HashHolder>();
         return box;
     }
+
+    /// The gaze helper with the hand masks the scene holds.
+    public static GazePickupHelper Gaze()
+    {
+        new GameObject("LeftHandModelMask").AddComponent<HackedHand>();
+        new GameObject("RightHandModelMask").AddComponent<HackedHand>();
+        return new GameObject("gaze").AddComponent<GazePickupHelper>();
+    }
 }
