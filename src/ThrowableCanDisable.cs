@@ -12,6 +12,7 @@ public class ThrowableCanDisable : MonoBehaviour
     void Awake()
     {
         interactable = GetComponent<Interactable>();
+        Start(); // a reset before Start (a reload) keeps the pose the item was made with
     }
 
     // Taken in Start, after the loader has placed the item.

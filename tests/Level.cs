@@ -61,4 +61,12 @@ public static class Level
         box.AddComponent<HashHolder>();
         return box;
     }
+
+    public static ThrowableCanDisable Throwable(string name, Vector3 at)
+    {
+        var go = new GameObject(name);
+        go.transform.position = at;
+        go.AddComponent<BoxCollider>();
+        return go.AddComponent<ThrowableCanDisable>();
+    }
 }
