@@ -69,4 +69,12 @@ public static class Level
         new GameObject("RightHandModelMask").AddComponent<HackedHand>();
         return new GameObject("gaze").AddComponent<GazePickupHelper>();
     }
+
+    public static ThrowableCanDisable Throwable(string name, Vector3 at)
+    {
+        var go = new GameObject(name);
+        go.transform.position = at;
+        go.AddComponent<BoxCollider>();
+        return go.AddComponent<ThrowableCanDisable>();
+    }
 }
