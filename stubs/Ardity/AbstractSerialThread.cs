@@ -11,18 +11,17 @@ public abstract class AbstractSerialThread
 
     readonly string portName;
     readonly int baudRate, delayBeforeReconnecting, maxUnreadMessages;
-    readonly bool dropOldMessage, enqueueStatusMessages;
+    readonly bool enqueueStatusMessages;
     readonly Queue<object> inputQueue = new Queue<object>(), outputQueue = new Queue<object>();
     volatile bool stopRequested;
 
     protected AbstractSerialThread(string portName, int baudRate, int delayBeforeReconnecting, int maxUnreadMessages,
-        bool dropOldMessage = true, bool enqueueStatusMessages = true)
+        bool enqueueStatusMessages = true)
     {
         this.portName = portName;
         this.baudRate = baudRate;
         this.delayBeforeReconnecting = delayBeforeReconnecting;
         this.maxUnreadMessages = maxUnreadMessages;
-        this.dropOldMessage = dropOldMessage;
         this.enqueueStatusMessages = enqueueStatusMessages;
     }
 
@@ -85,11 +84,7 @@ public abstract class AbstractSerialThread
     {
         lock (inputQueue)
         {
-            if (capped && inputQueue.Count >= maxUnreadMessages)
-            {
-                if (!dropOldMessage) return;
-                if (inputQueue.Count > 0) inputQueue.Dequeue();
-            }
+            if (capped && inputQueue.Count >= maxUnreadMessages) return;
             inputQueue.Enqueue(message);
         }
     }

@@ -9,7 +9,7 @@ public class SerialThreadBinaryDelimited : AbstractSerialThread
     readonly List<byte> buffer = new List<byte>();
 
     public SerialThreadBinaryDelimited(string portName, int baudRate, int delayBeforeReconnecting, int maxUnreadMessages,
-        byte separator) : base(portName, baudRate, delayBeforeReconnecting, maxUnreadMessages, true, false)
+        byte separator) : base(portName, baudRate, delayBeforeReconnecting, maxUnreadMessages, false)
     {
         this.separator = separator;
     }
