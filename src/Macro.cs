@@ -24,7 +24,7 @@ public static class Macro
     }
 
     /// <summary>
-    /// Resizes the texture in place (point or bilinear sampling) and returns it.
+    /// Resizes the texture in place (bilinear sampling) and returns it.
     /// </summary>
     public static Texture2D Resize(Texture2D texture, int width, int height, bool mipmap = true, FilterMode filter = FilterMode.Bilinear)
     {
@@ -35,11 +35,6 @@ public static class Macro
             for (int x = 0; x < width; x++)
             {
                 float u = (x + 0.5f) * w / width - 0.5f, v = (y + 0.5f) * h / height - 0.5f;
-                if (filter == FilterMode.Point)
-                {
-                    dst[y * width + x] = src[Mathf.Clamp(Mathf.RoundToInt(v), 0, h - 1) * w + Mathf.Clamp(Mathf.RoundToInt(u), 0, w - 1)];
-                    continue;
-                }
                 int x0 = Mathf.Clamp(Mathf.FloorToInt(u), 0, w - 1), y0 = Mathf.Clamp(Mathf.FloorToInt(v), 0, h - 1);
                 int x1 = Mathf.Min(x0 + 1, w - 1), y1 = Mathf.Min(y0 + 1, h - 1);
                 float fx = Mathf.Clamp01(u - x0), fy = Mathf.Clamp01(v - y0);

@@ -29,9 +29,7 @@ namespace GILES.Interface
     {
         public enum LoadPanel
         {
-            Models,
-            Sounds,
-            Images
+            Models
         }
 
         public GameObject Sounds;

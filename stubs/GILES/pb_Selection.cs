@@ -6,10 +6,7 @@ namespace GILES
     public enum Tool
     {
         None,
-        Position,
-        Rotate,
-        Scale,
-        View
+        Position
     }
 
     public static class pb_Selection

@@ -5,10 +5,7 @@ namespace Valve.VR
     {
         k_EDeviceActivityLevel_Unknown = -1,
         k_EDeviceActivityLevel_Idle = 0,
-        k_EDeviceActivityLevel_UserInteraction = 1,
-        k_EDeviceActivityLevel_UserInteraction_Timeout = 2,
-        k_EDeviceActivityLevel_Standby = 3,
-        k_EDeviceActivityLevel_Idle_Timeout = 4
+        k_EDeviceActivityLevel_UserInteraction = 1
     }
 
     public class CVRSystem

@@ -1,12 +1,10 @@
 // Stand-in for TextMesh Pro (TMPro): text graphic and input field as plain UI components.
-using UnityEngine.Events;
 using UnityEngine.UI;
 
 namespace TMPro
 {
     public class TMP_Text : MaskableGraphic
     {
-        public string text;
     }
 
     public class TextMeshProUGUI : TMP_Text
@@ -17,6 +15,5 @@ namespace TMPro
     {
         public TMP_Text textComponent;
         public string text;
-        public UnityEvent<string> onEndEdit = new UnityEvent<string>();
     }
 }

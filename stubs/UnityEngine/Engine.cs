@@ -8,8 +8,6 @@ public static class Time
 {
     internal static double now, real;
     public static float time => (float)now;
-    public static float unscaledTime => (float)real;
-    public static float realtimeSinceStartup => (float)real;
     public static float deltaTime { get; internal set; }
     public static float unscaledDeltaTime { get; internal set; }
     public static float fixedDeltaTime { get; set; } = 0.02f;
@@ -47,11 +45,9 @@ public static class Screen
 
 public static class Application
 {
-    internal static string sa, pd, dp;
+    internal static string sa, pd;
     public static string streamingAssetsPath => sa ??= Dir("StreamingAssets");
     public static string persistentDataPath => pd ??= Dir("PersistentData");
-    public static string dataPath => dp ??= AppContext.BaseDirectory.TrimEnd('/', '\\');
-    public static bool isPlaying => true;
     static string Dir(string n) => Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "unity-stand-in", n)).FullName;
 }
 
@@ -68,7 +64,6 @@ public static class Resources
 {
     internal static readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
     public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
-    public static Object Load(string path) => Load(path, typeof(Object));
     public static Object Load(string path, Type systemTypeInstance)
     {
         string b = Path.Combine(AppContext.BaseDirectory, "Resources", path), key = path + "|" + systemTypeInstance;

@@ -14,7 +14,6 @@ namespace UnityEngine.Events
         protected void Add(Delegate d) => Calls.Add(d);
         protected void Remove(Delegate d) => Calls.RemoveAll(c => c.Equals(d));
         protected Delegate[] Snapshot() => Calls.ToArray();
-        public void RemoveAllListeners() => Calls.Clear();
     }
 
     [Serializable]
@@ -29,7 +28,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) => Add(call);
-        public void RemoveListener(UnityAction<T0> call) => Remove(call);
         public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in Snapshot()) a(arg0); }
     }
 }

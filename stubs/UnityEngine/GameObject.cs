@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 
 namespace UnityEngine;
-public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
+public enum PrimitiveType { Sphere, Cube }
 
 public sealed class GameObject : Object
 {
@@ -53,8 +53,7 @@ public sealed class GameObject : Object
     {
         if (t == typeof(RectTransform)) return Rect();
         foreach (RequireComponent r in t.GetCustomAttributes(typeof(RequireComponent), true))
-            foreach (var q in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-                if (q != null && GetComponent(q) == null) AddComponent(q);
+            if (GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
         var c = (Component)New(t);
         c.go = this;
         comps.Add(c);

@@ -94,7 +94,7 @@ public static class Host
         Input.mousePosition = Vector3.zero;
         Input.mouseScrollDelta = Vector2.zero;
         SetScreen(1920, 1080);
-        Application.sa = Application.pd = Application.dp = null;
+        Application.sa = Application.pd = null;
         EventSystems.EventSystem.HostReset();
     }
 
@@ -107,5 +107,4 @@ public static class Host
     }
     public static void SetStreamingAssetsPath(string path) => Application.sa = Directory.CreateDirectory(path).FullName;
     public static void SetPersistentDataPath(string path) => Application.pd = Directory.CreateDirectory(path).FullName;
-    public static void SetDataPath(string path) => Application.dp = path;
 }

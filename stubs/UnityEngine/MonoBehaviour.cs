@@ -76,7 +76,6 @@ public class MonoBehaviour : Behaviour
         c.Step();
         return c;
     }
-    public void StopCoroutine(Coroutine routine) => routine?.Stop();
     public void StopAllCoroutines()
     {
         if (routines != null) foreach (var c in routines.ToArray()) c.Stop();

@@ -21,7 +21,6 @@ namespace UnityEngine.Networking
     public class DownloadHandler : IDisposable
     {
         public byte[] data { get; internal set; }
-        public string text => data == null ? null : Encoding.UTF8.GetString(data);
         public void Dispose() { }
     }
 
@@ -35,7 +34,7 @@ namespace UnityEngine.Networking
 
     public class UnityWebRequest : IDisposable
     {
-        public enum Result { InProgress, Success, ConnectionError, ProtocolError, DataProcessingError }
+        public enum Result { InProgress, Success, ConnectionError, ProtocolError }
         static readonly HttpClient client = new HttpClient();
         public string url, method;
         public UploadHandler uploadHandler;

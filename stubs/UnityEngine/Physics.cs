@@ -62,6 +62,5 @@ public class MeshCollider : Collider
 
 public class Rigidbody : Component
 {
-    public bool isKinematic, useGravity = true;
-    public Vector3 velocity, angularVelocity;
+    public bool isKinematic;
 }

@@ -5,12 +5,12 @@ using StbImageSharp;
 
 namespace UnityEngine.Rendering
 {
-    public enum BlendMode { Zero, One, DstColor, SrcColor, OneMinusDstColor, SrcAlpha, OneMinusSrcColor, DstAlpha, OneMinusDstAlpha, SrcAlphaSaturate, OneMinusSrcAlpha }
+    public enum BlendMode { SrcAlpha = 5, OneMinusSrcAlpha = 10 }
 }
 
 namespace UnityEngine
 {
-    public enum FilterMode { Point, Bilinear, Trilinear }
+    public enum FilterMode { Bilinear }
 
     public class Mesh : Object
     {
@@ -20,9 +20,7 @@ namespace UnityEngine
         public int blendShapeCount => 0;
         public int vertexCount => v.Length;
         public Vector3[] vertices { get => (Vector3[])v.Clone(); set { v = (Vector3[])value.Clone(); RecalculateBounds(); } }
-        public Vector3[] normals => (Vector3[])n.Clone();
         public int[] triangles { get => (int[])t.Clone(); set => t = (int[])value.Clone(); }
-        public void Clear() { v = new Vector3[0]; n = new Vector3[0]; t = new int[0]; bounds = default; }
         public void RecalculateBounds()
         {
             if (v.Length == 0) { bounds = default; return; }
@@ -51,8 +49,6 @@ namespace UnityEngine
     public class Renderer : Component
     {
         Material[] mats;
-        bool off;
-        public bool enabled { get => !off; set => off = !value; }
         public Material[] sharedMaterials { get => (Material[])(mats ?? new Material[0]).Clone(); set => mats = (Material[])value.Clone(); }
         public Material sharedMaterial { get => mats != null && mats.Length > 0 ? mats[0] : null; set => sharedMaterials = new[] { value }; }
         public Material[] materials
@@ -107,7 +103,6 @@ namespace UnityEngine
 
     public class SpriteRenderer : Renderer
     {
-        public Color color = Color.white;
     }
 
     public class Shader : Object
@@ -146,7 +141,6 @@ namespace UnityEngine
         public void SetTexture(string n, Texture value) => textures[n] = value;
         public void EnableKeyword(string k) => keywords.Add(k);
         public void DisableKeyword(string k) => keywords.Remove(k);
-        public bool IsKeywordEnabled(string k) => keywords.Contains(k);
     }
 
     public class Texture : Object
@@ -161,7 +155,6 @@ namespace UnityEngine
         Color[] px;
         public Texture2D(int width, int height) { Reinitialize(width, height); }
         public bool Reinitialize(int w, int h) { width = w; height = h; px = new Color[w * h]; return true; }
-        public bool Resize(int w, int h) => Reinitialize(w, h);
         public Color[] GetPixels() => (Color[])px.Clone();
         public void SetPixels(Color[] colors) => Array.Copy(colors, px, px.Length);
         public Color GetPixel(int x, int y) => px[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)];

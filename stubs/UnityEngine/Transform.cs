@@ -90,14 +90,11 @@ public class Transform : Component, IEnumerable
 
 public sealed class RectTransform : Transform
 {
-    Vector2 ap, sd = new Vector2(100, 100), pv = new Vector2(0.5f, 0.5f), amin = new Vector2(0.5f, 0.5f), amax = new Vector2(0.5f, 0.5f);
+    Vector2 ap, sd = new Vector2(100, 100);
     float z;
 
     public Vector2 anchoredPosition { get => ap; set { ap = value; hasChanged = true; } }
     public Vector2 sizeDelta { get => sd; set { sd = value; hasChanged = true; } }
-    public Vector2 pivot { get => pv; set { pv = value; hasChanged = true; } }
-    public Vector2 anchorMin { get => amin; set { amin = value; hasChanged = true; } }
-    public Vector2 anchorMax { get => amax; set { amax = value; hasChanged = true; } }
     public override Vector3 localPosition
     {
         get { Vector2 r = Ref(); return new Vector3(r.x + ap.x, r.y + ap.y, z); }
@@ -107,21 +104,9 @@ public sealed class RectTransform : Transform
     {
         if (!(parentT is RectTransform p)) return Vector2.zero;
         Rect r = p.rect;
-        return new Vector2(r.x + r.width * (amin.x + (amax.x - amin.x) * pv.x), r.y + r.height * (amin.y + (amax.y - amin.y) * pv.y));
+        return new Vector2(r.x + r.width * 0.5f, r.y + r.height * 0.5f);
     }
-    public Rect rect
-    {
-        get
-        {
-            Vector2 s = sd;
-            if (parentT is RectTransform p)
-            {
-                Rect r = p.rect;
-                s += new Vector2(r.width * (amax.x - amin.x), r.height * (amax.y - amin.y));
-            }
-            return new Rect(-pv.x * s.x, -pv.y * s.y, s.x, s.y);
-        }
-    }
+    public Rect rect => new Rect(-0.5f * sd.x, -0.5f * sd.y, sd.x, sd.y);
     public void GetWorldCorners(Vector3[] corners)
     {
         Rect r = rect;
@@ -133,6 +118,6 @@ public sealed class RectTransform : Transform
     internal override void CopyFrom(Transform s)
     {
         base.CopyFrom(s);
-        if (s is RectTransform r) { ap = r.ap; sd = r.sd; pv = r.pv; amin = r.amin; amax = r.amax; z = r.z; }
+        if (s is RectTransform r) { ap = r.ap; sd = r.sd; z = r.z; }
     }
 }

@@ -11,9 +11,8 @@ namespace UnityEngine
     public class CanvasGroup : Behaviour
     {
         float? a;
-        bool noInteract, noBlock;
+        bool noBlock;
         public float alpha { get => a ?? 1; set => a = Mathf.Clamp01(value); }
-        public bool interactable { get => !noInteract; set => noInteract = !value; }
         public bool blocksRaycasts { get => !noBlock; set => noBlock = !value; }
     }
 
@@ -48,7 +47,6 @@ namespace UnityEngine.UI
             set => mat = value;
         }
         public bool raycastTarget { get => !noRaycast; set => noRaycast = !value; }
-        public Canvas canvas => GetComponentInParent<Canvas>();
         public RectTransform rectTransform => GetComponent<RectTransform>();
     }
 
@@ -67,11 +65,7 @@ namespace UnityEngine.UI
         public Texture texture;
     }
 
-    public class Selectable : UIBehaviour
-    {
-        bool off;
-        public bool interactable { get => !off; set => off = !value; }
-    }
+    public class Selectable : UIBehaviour { }
 
     public class Button : Selectable
     {
@@ -109,18 +103,14 @@ namespace UnityEngine.UI
             if (notify) onValueChanged.Invoke(v);
         }
         public void ClearOptions() { options.Clear(); v = 0; RefreshShownValue(); }
-        public void AddOptions(List<OptionData> list) { options.AddRange(list); RefreshShownValue(); }
-        public void AddOptions(List<string> list) { foreach (string s in list) options.Add(new OptionData(s)); RefreshShownValue(); }
         public void RefreshShownValue() { if (captionText != null) captionText.text = v < options.Count ? options[v].text : ""; }
     }
 
     public class InputField : Selectable
     {
-        [System.Serializable] public class SubmitEvent : UnityEvent<string> { }
         [System.Serializable] public class OnChangeEvent : UnityEvent<string> { }
         string t;
         public Text textComponent;
-        public SubmitEvent onEndEdit = new SubmitEvent();
         public OnChangeEvent onValueChanged = new OnChangeEvent();
         public string text
         {
@@ -129,17 +119,10 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Scrollbar : Selectable
-    {
-        [System.Serializable] public class ScrollEvent : UnityEvent<float> { }
-        float v;
-        public ScrollEvent onValueChanged = new ScrollEvent();
-        public float value { get => v; set { value = Mathf.Clamp01(value); if (v == value) return; v = value; onValueChanged.Invoke(v); } }
-    }
+    public class Scrollbar : Selectable { }
 
     public class ScrollRect : UIBehaviour
     {
-        public RectTransform content, viewport;
         public float horizontalNormalizedPosition { get; set; }
         public float verticalNormalizedPosition { get; set; }
     }
