@@ -19,7 +19,7 @@ static class Program
         var gaze = new GameObject("GazePickupHelper").AddComponent<GazePickupHelper>();
         var saved = pb_MonoBehaviourSingleton<SavedUser>.instance;
         saved.currentUser = UserManager.instance.GetUserByName("trainee");
-        saved.levelName = "Example level";
+        LevelEditorOnLoaded.instance.Load("Example level", "[]");
 
         // The level as the editor builds it: Start -> Check (look at the box) -> ShowHide (hide the box).
         var box = GameObject.CreatePrimitive(PrimitiveType.Cube);

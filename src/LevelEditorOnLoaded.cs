@@ -1,7 +1,7 @@
 using GILES;
 
 /// <summary>
-/// Remembers the last loaded level (name and JSON) for replays and starts the level's start action.
+/// Remembers the last loaded level (name and JSON) for replays, names the user's trainings after it, and starts the level's start action.
 /// </summary>
 public class LevelEditorOnLoaded : pb_MonoBehaviourSingleton<LevelEditorOnLoaded>
 {
@@ -13,6 +13,7 @@ public class LevelEditorOnLoaded : pb_MonoBehaviourSingleton<LevelEditorOnLoaded
         lastLoadedName = levelName;
         lastLoadedJson = json;
         pb_MonoBehaviourSingleton<pb_Scene>.instance.currentLevelName = levelName;
+        pb_MonoBehaviourSingleton<SavedUser>.instance.levelName = levelName;
         pb_Scene.LoadLevel(json, false);
     }
 

@@ -44,12 +44,12 @@ public static class Level
         Controller.Instance.Connect(from.outPuts[output].name, to.inPuts[input].name);
     }
 
-    /// A user signed in outside the editor, the first frame run.
+    /// A user signed in outside the editor, the level opened by its name, the first frame run.
     public static SavedUser SignIn(string levelName = "level1", string user = "trainee")
     {
         var saved = pb_MonoBehaviourSingleton<SavedUser>.instance;
         saved.currentUser = UserManager.instance.GetUserByName(user);
-        saved.levelName = levelName;
+        LevelEditorOnLoaded.instance.Load(levelName, "[]");
         Host.Frame();
         return saved;
     }

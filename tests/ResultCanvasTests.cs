@@ -27,7 +27,7 @@ public class ResultCanvasTests : Scene
         wait.action = "Waiter";
         ActionObject[] chain = { start, hold, real, pos, Level.Node<ActionObject>("free"), feed, wait };
         for (int i = 1; i < chain.Length; i++) Level.Connect(chain[i - 1], 0, chain[i], 0);
-        var saved = Level.SignIn();
+        var saved = Level.SignIn("Pump");
         start.Play();
         Host.Run(3.5f, 0.5f);
         hold.toolGO.transform.position = Vector3.one * 9;

@@ -38,7 +38,7 @@ public class SavedUserTests : Scene
         saved.SetEditorBool(false);
         start.Play();
         saved.QuizAnswered(true, "q1", 3);
-        saved.levelName = "L2";
+        LevelEditorOnLoaded.instance.Load("L2", "[]");
         saved.LevelStarted();
         saved.QuizAnswered(false, "q2", 4);
         Host.Reset();

@@ -52,7 +52,8 @@ public class StartActionTests : Scene
         One<ConveyorBeltManager>().items.Add(item);
         var saved = Level.SignIn("weld");
         saved.wsUser = new UserManager.WSUser { id = 1 };
-        new GameObject("net").AddComponent<NetworkManager>();
+        using var ws = new WebService.WebServiceStandIn(WebService.WebServiceStandIn.FreePort());
+        new GameObject("net").AddComponent<NetworkManager>().serverUrl = ws.Url;
         Host.Run(1);
 
         start.Play();
@@ -87,8 +88,9 @@ public class StartActionTests : Scene
     public void StartWithoutEndpointsIsRemovedAndTheOtherStartPlays()
     {
         Start();
-        GILES.pb_Scene.LoadLevel("[{\"name\":\"loaded\",\"components\":[\"StartAction\"]}]", false);
         Level.SignIn();
+        LevelEditorOnLoaded.instance.Load("level1", "[{\"name\":\"loaded\",\"components\":[\"StartAction\"]}]");
+        Host.Frame();
         var loaded = GameObject.Find("loaded");
 
         loaded.GetComponent<StartAction>().Play();

@@ -28,6 +28,7 @@ public class TaktTimeInitializerTests : Scene
         PlayScored();
         TaktTimeInitializer.Instance.ShowTaktTimeWindow();
 
+        Assert.Equal("Pump", UserManager.instance.GetUserByName("trainee").trainings.Single().Name);
         var rows = content.GetComponentsInChildren<TaktTimeHelper>();
         Assert.Equal(new[] { "HoldToolAction\ndrill|10|4|hold", "RealToolAction|60|65.5|real", "PositionAction|30|20|pos", "ActionObject|0|0|free" },
             rows.Select(r => r.actionName.text + "|" + r.takt.text + "|" + r.spent.text + "|" + r.GetComponentInChildren<ShowSelection>().actionName));
@@ -49,7 +50,7 @@ public class TaktTimeInitializerTests : Scene
 
         Assert.Equal(1, content.childCount);
         Assert.All(content.GetComponentsInChildren<OptimizationHelper>(true), o => Assert.Equal(Color.red, o.time.color));
-        saved.levelName = "other";
+        LevelEditorOnLoaded.instance.Load("other", "[]");
         Assert.Throws<ArgumentOutOfRangeException>(TaktTimeInitializer.Instance.ShowTaktTimeWindow);
     }
 }

@@ -57,7 +57,7 @@ namespace GILES.Interface
                     Destroy(item.gameObject);
         }
 
-        // Rebuilds the sound list (one Text per sound file under the streaming assets) and drops items whose asset is gone.
+        // Rebuilds the sound list (one Text per sound file the player reads, .wav/.aif/.aiff, under the streaming assets) and drops items whose asset is gone.
         public void Reload(bool all)
         {
             foreach (pb_PrefabBrowserItemButton item in GetComponentsInChildren<pb_PrefabBrowserItemButton>(true))
@@ -75,7 +75,7 @@ namespace GILES.Interface
             foreach (string f in files)
             {
                 string ext = Path.GetExtension(f).ToLowerInvariant();
-                if (ext != ".wav" && ext != ".mp3" && ext != ".ogg")
+                if (ext != ".wav" && ext != ".aif" && ext != ".aiff")
                     continue;
                 GameObject t = new GameObject(Path.GetFileName(f));
                 t.transform.SetParent(Sounds.transform, false);

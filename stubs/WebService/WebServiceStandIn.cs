@@ -1,4 +1,4 @@
-// Stand-in for the training platform's web service: an HttpListener on 127.0.0.1 that keeps every request and answers "{}".
+// Stand-in for the training platform's web service: an HttpListener on 127.0.0.1 that answers "{}" and then keeps the request.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -53,12 +53,16 @@ namespace WebService
                 try { context = listener.GetContext(); }
                 catch (Exception) { return; }
                 string body;
-                using (StreamReader reader = new StreamReader(context.Request.InputStream, Encoding.UTF8)) body = reader.ReadToEnd();
+                try
+                {
+                    using (StreamReader reader = new StreamReader(context.Request.InputStream, Encoding.UTF8)) body = reader.ReadToEnd();
+                    byte[] answer = Encoding.UTF8.GetBytes("{}");
+                    context.Response.OutputStream.Write(answer, 0, answer.Length);
+                    context.Response.Close();
+                }
+                catch (Exception) when (!listener.IsListening) { return; }
                 lock (requests)
                     requests.Add(new Request { Path = context.Request.Url.AbsolutePath, Body = body });
-                byte[] answer = Encoding.UTF8.GetBytes("{}");
-                context.Response.OutputStream.Write(answer, 0, answer.Length);
-                context.Response.Close();
             }
         }
 
