@@ -26,8 +26,6 @@ public class ActionObject : MonoBehaviour, ISerializable, IPointerEnterHandler, 
     public float timeInUse;
     public bool setupOk;
 
-    public string loadedName;
-    public Vector3 loadedPos;
     protected bool running;
     float startTime;
     Color baseColor;
@@ -129,7 +127,6 @@ public class ActionObject : MonoBehaviour, ISerializable, IPointerEnterHandler, 
         foreach (SerializationEntry e in info)
             switch (e.Name)
             {
-                case "name": loadedName = info.GetString("name"); break;
                 case "action": action = info.GetString("action"); break;
                 case "comment": comment = info.GetString("comment"); break;
                 case "taktTime": taktTime = info.GetSingle("taktTime"); break;
@@ -137,7 +134,6 @@ public class ActionObject : MonoBehaviour, ISerializable, IPointerEnterHandler, 
                     acceptInputTypes = (List<ClassTypeReference>)info.GetValue(e.Name, typeof(List<ClassTypeReference>)); break;
                 case "inIDs": inIDs = (Dictionary<string, GameObject>)info.GetValue(e.Name, typeof(Dictionary<string, GameObject>)); break;
                 case "outIDs": outIDs = (Dictionary<string, GameObject>)info.GetValue(e.Name, typeof(Dictionary<string, GameObject>)); break;
-                case "localPos": loadedPos = (Vector3)info.GetValue(e.Name, typeof(Vector3)); break;
             }
     }
 }

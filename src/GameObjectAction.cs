@@ -3,7 +3,7 @@ using System.Runtime.Serialization;
 using UnityEngine;
 
 /// <summary>
-/// A step naming a scene object for the steps it feeds; when triggered it passes straight on.
+/// A step naming a scene object for the steps it feeds.
 /// </summary>
 public class GameObjectAction : ActionObject, ISerializable
 {
@@ -15,12 +15,6 @@ public class GameObjectAction : ActionObject, ISerializable
         if (!selectedGO && !string.IsNullOrEmpty(selectedHash))
             selectedGO = HashingManager.instance.GetGOFromHash(selectedHash);
         return selectedGO;
-    }
-
-    public override void Triggered(string id)
-    {
-        base.Triggered(id);
-        TriggerOutput(outPuts[0].name);
     }
 
     public GameObjectAction(SerializationInfo info, StreamingContext context) : base(info, context)

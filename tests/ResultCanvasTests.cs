@@ -16,7 +16,7 @@ public class ResultCanvasTests : Scene
     {
         var start = Level.Node<StartAction>("start", 0, 1);
         var hold = Level.Node<HoldToolAction>("hold");
-        hold.taktTime = 10; hold.holdTime = 5; hold.toolGO = Level.Box("drill"); hold.selectedGO = Level.Box();
+        hold.taktTime = 10; hold.toolGO = Level.Box("drill");
         var real = Level.Node<RealToolAction>("real");
         real.taktTime = 60;
         var pos = Level.Node<PositionAction>("pos");
@@ -29,11 +29,9 @@ public class ResultCanvasTests : Scene
         for (int i = 1; i < chain.Length; i++) Level.Connect(chain[i - 1], 0, chain[i], 0);
         var saved = Level.SignIn("Pump");
         start.Play();
-        Host.Run(3.5f, 0.5f);
-        hold.toolGO.transform.position = Vector3.one * 9;
-        Host.Frame(0.5f);
+        hold.timeInUse = 3.5f; hold.low = hold.isPenalty = true;
         real.high = true;
-        foreach (var (a, s) in new (ActionObject, float)[] { (real, 65.5f), (pos, 20), (chain[4], 0), (feed, 1) })
+        foreach (var (a, s) in new (ActionObject, float)[] { (hold, 4), (real, 65.5f), (pos, 20), (chain[4], 0), (feed, 1) })
         {
             Host.Run(s, 0.5f);
             a.TriggerOutput(a.outPuts[0].name);
