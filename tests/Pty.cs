@@ -26,13 +26,13 @@ public abstract class SerialScene : Scene, IDisposable
         device.Open();
     }
 
-    protected T Enable<T>(int max) where T : MonoBehaviour
+    protected T Enable<T>() where T : MonoBehaviour
     {
         var go = new GameObject("serial");
         go.SetActive(false);
         dynamic c = go.AddComponent<T>();
         c.portName = app;
-        c.maxUnreadMessages = max;
+        c.maxUnreadMessages = 5;
         c.messageListener = go;
         go.AddComponent<SerialListener>().got = got;
         go.SetActive(true);

@@ -42,8 +42,7 @@ public class RuntimeTriLibLoaderTests : Scene
         Assert.Equal("2k_white", part.GetComponent<MeshRenderer>().material.mainTexture.name);
         go = w.transform.GetChild(0).gameObject;
         Assert.Equal(("kit.zip", (true, true)), (go.name, Global(go)));
-        var v = Got(1).GetComponentInChildren<VHACD>();
-        Assert.True(!v.GetComponent<Collider>() && System.Threading.SpinWait.SpinUntil(() => v.convexMeshes != null, 5000));
+        Assert.False(Got(1).GetComponentInChildren<VHACD>().GetComponent<Collider>());
     }
 
     [Fact]

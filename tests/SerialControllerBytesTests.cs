@@ -12,7 +12,7 @@ public class SerialControllerBytesTests : SerialScene
 
     public SerialControllerBytesTests()
     {
-        c = Enable<SerialControllerBytes>(5);
+        c = Enable<SerialControllerBytes>();
         Assert.True(Until(() => got.Count == 1));
     }
 

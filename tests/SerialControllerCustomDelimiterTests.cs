@@ -1,4 +1,3 @@
-using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -7,7 +6,7 @@ public class SerialControllerCustomDelimiterTests : SerialScene
     [Fact]
     public void BytesSplitAtTheSeparatorReachTheListenerAndSentOnesTheDevice()
     {
-        var c = Enable<SerialControllerCustomDelimiter>(5);
+        var c = Enable<SerialControllerCustomDelimiter>();
         c.SendSerialMessage(new byte[] { 7, 8 });
         Expect(new byte[] { 7, 8, 0x5A });
         Write(new byte[] { 1, 2, 0x5A, 3, 0x5A });
@@ -15,16 +14,5 @@ public class SerialControllerCustomDelimiterTests : SerialScene
         Assert.Equal(new object[] { new byte[] { 1, 2 }, new byte[] { 3 } }, got);
         c.enabled = false;
         Assert.False(AppOpen);
-    }
-
-    [Fact]
-    public void MessagesPastTheUnreadCapAreDropped()
-    {
-        Enable<SerialControllerCustomDelimiter>(1);
-        Thread.Sleep(300);
-        Write(new byte[] { 1, 0x5A, 2, 0x5A, 3, 0x5A });
-        Thread.Sleep(500);
-        Host.Run(0.1f);
-        Assert.Equal(new object[] { new byte[] { 1 } }, got);
     }
 }

@@ -21,7 +21,6 @@ namespace GILES.Interface
     {
         public string fullFilePath;
         public GameObject asset;
-        public pb_PrefabBrowser.LoadPanel panel;
         public bool global;
     }
 
@@ -45,7 +44,6 @@ namespace GILES.Interface
             pb_PrefabBrowserItemButton item = new GameObject(go.name).AddComponent<pb_PrefabBrowserItemButton>();
             item.asset = go;
             item.fullFilePath = path;
-            item.panel = panel;
             item.global = global;
             item.transform.SetParent(transform, false);
         }

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 namespace UnityEngine;
 public class YieldInstruction { }
 public sealed class WaitForEndOfFrame : YieldInstruction { }
-public sealed class WaitForFixedUpdate : YieldInstruction { }
 public sealed class WaitForSeconds : YieldInstruction
 {
     internal float s;
@@ -58,7 +57,6 @@ public sealed class Coroutine : YieldInstruction
             case WaitForSeconds w: double u = Time.now + w.s; ready = () => Time.now >= u - 1e-6; break;
             case WaitForSecondsRealtime w: double r = Time.real + w.waitTime; ready = () => Time.real >= r - 1e-6; break;
             case WaitForEndOfFrame _: At(Host.EndOfFrame); break;
-            case WaitForFixedUpdate _: At(Host.Fixed); break;
             case Coroutine c: ready = () => c.done; At(Host.Normal); break;
             case AsyncOperation a: ready = () => a.isDone; At(Host.Normal); break;
             case IEnumerator e: var k = owner.StartCoroutine(e); ready = () => k == null || k.done; At(Host.Normal); break;

@@ -9,24 +9,18 @@ public static class Time
     internal static double now, real;
     public static float time => (float)now;
     public static float deltaTime { get; internal set; }
-    public static float unscaledDeltaTime { get; internal set; }
-    public static float fixedDeltaTime { get; set; } = 0.02f;
-    public static float timeScale { get; set; } = 1;
     public static int frameCount { get; internal set; }
     internal static void Advance(float dt)
     {
         frameCount++;
-        unscaledDeltaTime = dt;
-        deltaTime = dt * timeScale;
-        now += deltaTime;
+        deltaTime = dt;
+        now += dt;
         real += dt;
     }
     internal static void Reset()
     {
         now = real = 0;
-        deltaTime = unscaledDeltaTime = 0;
-        fixedDeltaTime = 0.02f;
-        timeScale = 1;
+        deltaTime = 0;
         frameCount = 0;
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine maths: vectors, Quaternion, Color, Mathf, Random, Bounds, Rect, Plane, Ray): plain value types.
+// Stand-in for the Unity engine (UnityEngine maths: vectors, Quaternion, Color, Mathf, Random, Bounds, Rect, Plane): plain value types.
 using System;
 using Newtonsoft.Json;
 using N = System.Numerics;

@@ -6,11 +6,10 @@ using System.Threading.Tasks;
 
 namespace UnityEngine.Networking
 {
-    public class UploadHandler : IDisposable
+    public class UploadHandler
     {
         public byte[] data { get; protected set; }
         public string contentType { get; set; }
-        public void Dispose() { }
     }
 
     public class UploadHandlerRaw : UploadHandler
@@ -18,41 +17,30 @@ namespace UnityEngine.Networking
         public UploadHandlerRaw(byte[] data) { this.data = data; }
     }
 
-    public class DownloadHandler : IDisposable
-    {
-        public byte[] data { get; internal set; }
-        public void Dispose() { }
-    }
-
-    public class DownloadHandlerBuffer : DownloadHandler { }
-
     public class UnityWebRequestAsyncOperation : AsyncOperation
     {
         public UnityWebRequest webRequest { get; internal set; }
         internal void Finish() => isDone = true;
     }
 
-    public class UnityWebRequest : IDisposable
+    public class UnityWebRequest
     {
         public enum Result { InProgress, Success, ConnectionError, ProtocolError }
         static readonly HttpClient client = new HttpClient();
         public string url, method;
         public UploadHandler uploadHandler;
-        public DownloadHandler downloadHandler;
         public Result result { get; private set; }
         public string error { get; private set; }
-        public long responseCode { get; private set; }
 
-        public UnityWebRequest(string url, string method, DownloadHandler downloadHandler, UploadHandler uploadHandler)
+        public UnityWebRequest(string url, string method, UploadHandler uploadHandler)
         {
             this.url = url;
             this.method = method;
-            this.downloadHandler = downloadHandler;
             this.uploadHandler = uploadHandler;
         }
 
         public static UnityWebRequest Post(string url, string postData, string contentType) =>
-            new UnityWebRequest(url, "POST", new DownloadHandlerBuffer(), new UploadHandlerRaw(Encoding.UTF8.GetBytes(postData)) { contentType = contentType });
+            new UnityWebRequest(url, "POST", new UploadHandlerRaw(Encoding.UTF8.GetBytes(postData)) { contentType = contentType });
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
@@ -68,11 +56,9 @@ namespace UnityEngine.Networking
                         m.Content = new ByteArrayContent(uploadHandler.data ?? new byte[0]);
                         if (uploadHandler.contentType != null) m.Content.Headers.TryAddWithoutValidation("Content-Type", uploadHandler.contentType);
                     }
-                    HttpResponseMessage r = await client.SendAsync(m);
-                    responseCode = (long)r.StatusCode;
-                    byte[] body = await r.Content.ReadAsByteArrayAsync();
-                    if (downloadHandler != null) downloadHandler.data = body;
-                    if (responseCode >= 400) { error = "HTTP/1.1 " + responseCode + " " + r.ReasonPhrase; result = Result.ProtocolError; }
+                    using HttpResponseMessage r = await client.SendAsync(m);
+                    int code = (int)r.StatusCode;
+                    if (code >= 400) { error = "HTTP/1.1 " + code + " " + r.ReasonPhrase; result = Result.ProtocolError; }
                     else result = Result.Success;
                 }
                 catch (Exception e)
@@ -84,7 +70,5 @@ namespace UnityEngine.Networking
             });
             return op;
         }
-
-        public void Dispose() { }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine colliders and Rigidbody): plain axis-aligned bounds, no simulation.
+// Stand-in for the Unity engine (UnityEngine colliders): plain axis-aligned bounds, no simulation.
 namespace UnityEngine;
 public class Collider : Component
 {
@@ -58,9 +58,4 @@ public class MeshCollider : Collider
             return k != null ? World(k.bounds.center, k.bounds.size) : Fallback();
         }
     }
-}
-
-public class Rigidbody : Component
-{
-    public bool isKinematic;
 }

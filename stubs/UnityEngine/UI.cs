@@ -93,17 +93,14 @@ namespace UnityEngine.UI
         int v;
         public List<OptionData> options = new List<OptionData>();
         public DropdownEvent onValueChanged = new DropdownEvent();
-        public Text captionText;
         public int value { get => v; set => Set(value, true); }
         void Set(int i, bool notify)
         {
             if (i == v || options.Count == 0) return;
             v = Mathf.Clamp(i, 0, options.Count - 1);
-            RefreshShownValue();
             if (notify) onValueChanged.Invoke(v);
         }
-        public void ClearOptions() { options.Clear(); v = 0; RefreshShownValue(); }
-        public void RefreshShownValue() { if (captionText != null) captionText.text = v < options.Count ? options[v].text : ""; }
+        public void ClearOptions() { options.Clear(); v = 0; }
     }
 
     public class InputField : Selectable

@@ -20,13 +20,6 @@ public class VHACD : MonoBehaviour
     // Thread entry as the importer runs it: fills convexMeshes from this object's mesh.
     public void GenerateConvexMeshes()
     {
-        convexMeshes = GenerateConvexMeshes(null);
-    }
-
-    public List<Mesh> GenerateConvexMeshes(Mesh mesh)
-    {
-        if (mesh == null)
-            mesh = GetComponent<MeshFilter>().sharedMesh;
-        return new List<Mesh> { mesh };
+        convexMeshes = new List<Mesh> { GetComponent<MeshFilter>().sharedMesh };
     }
 }
