@@ -207,6 +207,8 @@ public class CheckAction : ActionObject, ISerializable
 				// The original material array taken at trigger time is restored before the output
 				// fires.
 				selectedGO.GetComponentInChildren<MeshRenderer>().materials = origMats;
+				// The watch time counts down from the full duration again on the next trigger.
+				timeToWatch = _timeToWatch;
 				TriggerOutput(outPuts[0].name);
 				Destroy(highlightHolder);
 				active = false;
@@ -256,16 +258,17 @@ public class CheckAction : ActionObject, ISerializable
 			}
 			CreateHighlightRenderers();
 			mats = selectedGO.GetComponentInChildren<MeshRenderer>().materials;
-			// A copy of the material array is kept so the fade-mode changes can be undone when the
+			// Copies of the materials are kept so the fade-mode changes can be undone when the
 			// check completes.
 			origMats = new Material[mats.Length];
-			Array.Copy(mats,origMats,mats.Length);
+			for (int i = 0; i < mats.Length; i++) origMats[i] = new Material(mats[i]);
 			Macro.ChangeMaterialsModeToFadeMode(mats);
 			Macro.SetMaterialAlpha(mats, 0.25f);
 		}
 		catch (Exception e)
 		{
 			Debug.LogError(e);
+			active = false;
 		}
 	}
 

@@ -80,7 +80,15 @@ public class GetMeshInfo : MonoBehaviour
         int index = 0;
         Mesh mesh = new Mesh ();
 
-        float[] MeshMaxSize = {size.max.x, size.max.y, size.max.z};
+        // A new press starts from empty groups, since index numbers the keys from 0 again.
+        collectHoles.Clear();
+        filteredHoles.Clear();
+        finalHoles.Clear();
+        HoleList.Clear();
+        HoleCoord.Clear();
+        holeDiameter.Clear();
+
+        float[] MeshMaxSize = {size.size.x, size.size.y, size.size.z};
         biggestSizeOfTheModel = MeshMaxSize.Max<float>();
 
         // Walks the index buffer one triangle at a time; each triangle's shortest edge becomes a
@@ -121,12 +129,12 @@ public class GetMeshInfo : MonoBehaviour
             Debug.Log(PrevTesztX);
             Debug.Log(PrevTesztY);
 
-            // PercentOfModel is given in percent: 5 becomes 0.05, so with a largest bounds.max
-            // component of 2 only edges shorter than 0.1 are kept.
+            // PercentOfModel is given in percent: 5 becomes 0.05, so with a largest bounds size
+            // of 2 only edges shorter than 0.1 are kept.
             float percent = PercentOfModel / 100f;
 
-            // biggestSizeOfTheModel is the largest bounds.max component, a world coordinate and
-            // not an extent, so the threshold shifts with where the model sits.
+            // biggestSizeOfTheModel is the model's largest extent, so the threshold does not
+            // depend on where the model sits.
             if (minDistance < biggestSizeOfTheModel*percent)
             {
                 var firstXHolePair = collectHoles.FirstOrDefault(s => s.Value.Contains(x));
@@ -262,7 +270,8 @@ public class GetMeshInfo : MonoBehaviour
             var HoleID = Hole.Key;
             var HoleValue = Hole.Value;
 
-            if (HoleValue.Count > HoleSize)
+            // A hole needs at least six points (three edges) for its orientation below.
+            if (HoleValue.Count > Math.Max(HoleSize, 5))
             {
 
                 for (int j = 0; j < HoleValue.Count; j++)
@@ -314,13 +323,13 @@ public class GetMeshInfo : MonoBehaviour
                 GameObject sphere = GameObject.CreatePrimitive(PrimitiveType.Sphere);
                 sphere.AddComponent<RectTransform>();
     
-                sphere.transform.position = midPoint;
+                sphere.transform.position = this.Hole.transform.TransformPoint(midPoint);
                 sphere.transform.parent = this.Hole.transform;
                 // Scales the sphere so that its rendered size matches the diameter maxdist.
                 newScale(sphere, maxdist);
                 sphere.SetActive(false);
     
-                // Requires at least six points in the hole, or HoleValue[5] throws.
+                // The hole holds at least six points, so HoleValue[5] exists.
                 sphere.transform.up = Vector3.Cross(midPoint - HoleValue[0], midPoint - HoleValue[5]);
                 Plane plane = new Plane(HoleValue[0], HoleValue[1], HoleValue[2]);
 
@@ -350,6 +359,8 @@ public class GetMeshInfo : MonoBehaviour
 
                     Debug.Log(maxdist + ":" + midPoint);
                 }
+                else
+                    holeDiameter[maxdist].Add(midPoint);
 
                 Debug.Log(maxdist + ":" + midPoint);
 

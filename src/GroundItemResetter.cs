@@ -12,7 +12,7 @@ public class GroundItemResetter : MonoBehaviour
     /// </summary>
     private List<ThrowableCanDisable> tcds = new List<ThrowableCanDisable>();
 
-    private void Start()
+    private void OnEnable()
     {
         StartCoroutine(SlowUpdate());
     }

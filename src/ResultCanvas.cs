@@ -48,7 +48,7 @@ public class ResultCanvas : MonoBehaviour
         List<UserManager.VRAction> listVrAction = lastTraining.Actions.OrderByDescending(x => x.timeSpent).ToList();
 
         int row = 0;
-        GameObject go = new GameObject();
+        GameObject go = null;
         StatisticHelper statisticHelper = new StatisticHelper();
         foreach (var vrAction in listVrAction)
         {

@@ -134,9 +134,10 @@ public class RuntimeCADLoader : MonoBehaviour
         Mesh mesh = gameObject.transform.GetComponent<MeshFilter>().mesh;
 
         // Coordinates are converted with Y and Z swapped, so the model's up axis becomes Unity's
-        // up axis.
+        // up axis. The swap mirrors the model, so the index order is reversed to keep the
+        // triangles facing outward.
         mesh.vertices = model.Vertices.Select<AForge.Math.Vector3, UnityEngine.Vector3>(new Func<AForge.Math.Vector3, UnityEngine.Vector3>(ToUnity)).ToArray<UnityEngine.Vector3>();
-        mesh.triangles = model.Triangles.ToArray<int>();
+        mesh.triangles = model.Triangles.Reverse<int>().ToArray<int>();
 
 
         mesh.RecalculateNormals();
@@ -148,7 +149,7 @@ public class RuntimeCADLoader : MonoBehaviour
         Mesh mesh = gameObject.transform.GetComponent<MeshFilter>().mesh;
 
         mesh.vertices = model.Vertices.Select<AForge.Math.Vector3, UnityEngine.Vector3>(new Func<AForge.Math.Vector3, UnityEngine.Vector3>(ToUnity)).ToArray<UnityEngine.Vector3>();
-        mesh.triangles = model.Triangles.ToArray<int>();
+        mesh.triangles = model.Triangles.Reverse<int>().ToArray<int>();
 
         mesh.RecalculateNormals();
         gameObject.GetComponent<MeshFilter>().mesh = mesh;

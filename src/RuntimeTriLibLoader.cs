@@ -144,27 +144,27 @@ public class RuntimeTriLibLoader : MonoBehaviour
                 go.AddComponent<MeshCollider>().convex = true;
 
             }
-            if (go.GetComponent<MeshRenderer>())
+        }
+        if (go.GetComponent<MeshRenderer>())
+        {
+            foreach (Material mat in go.GetComponent<MeshRenderer>().materials)
             {
-                foreach (Material mat in go.GetComponent<MeshRenderer>().materials)
+                if (mat.mainTexture == null)
                 {
-                    if (mat.mainTexture == null)
-                    {
-                        // Materials with no texture get a white texture from Resources.
-                        mat.mainTexture = Resources.Load<Texture>("2k_white");
-                    }
-                    //Fix shininess values, because sometimes they are off
-                    if (mat.HasProperty("_Glossiness"))
-                    {
-                        float glossiness = mat.GetFloat("_Glossiness");
-                        // Glossiness and metallic are clamped to the 0 to 1 range.
-                        mat.SetFloat("_Glossiness", Macro.MinMaxClamp(glossiness, 0, 1));
-                    }
-                    if (mat.HasProperty("_Metallic"))
-                    {
-                        float metallic = mat.GetFloat("_Metallic");
-                        mat.SetFloat("_Metallic", Macro.MinMaxClamp(metallic, 0, 1));
-                    }
+                    // Materials with no texture get a white texture from Resources.
+                    mat.mainTexture = Resources.Load<Texture>("2k_white");
+                }
+                //Fix shininess values, because sometimes they are off
+                if (mat.HasProperty("_Glossiness"))
+                {
+                    float glossiness = mat.GetFloat("_Glossiness");
+                    // Glossiness and metallic are clamped to the 0 to 1 range.
+                    mat.SetFloat("_Glossiness", Macro.MinMaxClamp(glossiness, 0, 1));
+                }
+                if (mat.HasProperty("_Metallic"))
+                {
+                    float metallic = mat.GetFloat("_Metallic");
+                    mat.SetFloat("_Metallic", Macro.MinMaxClamp(metallic, 0, 1));
                 }
             }
         }

@@ -73,9 +73,9 @@ public class SavedUser : pb_MonoBehaviourSingleton<SavedUser>
     {
         if (!currentUser.HasValue) return;
         var user = UserManager.instance.GetUserByName(currentUser.Value.Username);
-        if (currentUser.Value.addedTrainings == null)
+        if (user.addedTrainings == null)
             user.addedTrainings = new List<UserManager.AddedTrainings>();
-        if (currentUser.Value.trainings == null)
+        if (user.trainings == null)
             user.trainings = new List<UserManager.Training>();
 
         user.trainings.Add(new UserManager.Training() { Name = levelName, Username = currentUser.Value.Username, Date = DateTime.Now, Success = false, Time = 0 });

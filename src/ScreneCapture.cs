@@ -75,14 +75,14 @@ public class ScreneCapture : MonoBehaviour {
         
         
         IntPtr gameuHandle = FindWindow("UnityWndClass", "VR Skills Toolkit");
-        Bitmap bmp = CaptureWindow(gameuHandle);
+        using Bitmap bmp = CaptureWindow(gameuHandle);
         Texture2D texture = new Texture2D(90,90);
         // convert bmp to texture2d
 
 
         ImageResize();
-        Bitmap newbmp = new Bitmap(bmp, new Size(bmp.Width, bmp.Height));
-        MemoryStream stream = new MemoryStream();
+        using Bitmap newbmp = new Bitmap(bmp, new Size(bmp.Width, bmp.Height));
+        using MemoryStream stream = new MemoryStream();
         newbmp.Save(stream, ImageFormat.Png);
 
         texture.LoadImage(stream.ToArray());

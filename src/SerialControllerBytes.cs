@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
+using GILES.Serialization;
 using Newtonsoft.Json;
 using UnityEngine;
 
@@ -344,7 +345,7 @@ public class SerialControllerBytes : MonoBehaviour
 	[NaughtyAttributes.Button]
 	public void SavePositionsToFile()
 	{
-		File.WriteAllText("DOBOT_POSITIONS.json", JsonConvert.SerializeObject(savedPos));
+		File.WriteAllText("DOBOT_POSITIONS.json", JsonConvert.SerializeObject(savedPos, pb_Serialization.ConverterSettings));
 	}
 
 	[NaughtyAttributes.Button]

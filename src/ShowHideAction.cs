@@ -113,9 +113,9 @@ public class ShowHideAction : ActionObject, ISerializable
         {
 
             // Accessing a destroyed object can throw here; the target is looked up again by hash
-            // and the captured state applied.
+            // and the captured state applied if it is found.
             SetGameObject(selectedHash);
-            selectedGO?.SetActive(originalState);
+            if (selectedGO) selectedGO.SetActive(originalState);
         }
     }
 
@@ -129,7 +129,7 @@ public class ShowHideAction : ActionObject, ISerializable
             _setupOk = true;
         }
 
-        selectedGO?.SetActive(Show == false);
+        if (selectedGO) selectedGO.SetActive(Show == false);
     }
 
 

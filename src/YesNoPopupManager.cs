@@ -59,11 +59,13 @@ public class YesNoPopupManager : pb_MonoBehaviourSingleton<YesNoPopupManager>
     /// </summary>
     private void invokerYes()
     {
-        onYes?.Invoke();
+        Action action = onYes;
         yesButton.onClick.RemoveListener(invokerYes);
         onYes = null;
         onNo = null;
         HidePopup();
+        // Runs last, so a popup that the callback opens keeps its handlers.
+        action?.Invoke();
     }
 
     public void InvokeOnNo(Action action)
@@ -78,11 +80,13 @@ public class YesNoPopupManager : pb_MonoBehaviourSingleton<YesNoPopupManager>
     /// </summary>
     private void invokerNo()
     {
-        onNo?.Invoke();
+        Action action = onNo;
         noButton.onClick.RemoveListener(invokerNo);
         onYes = null;
         onNo = null;
         HidePopup();
+        // Runs last, so a popup that the callback opens keeps its handlers.
+        action?.Invoke();
     }
 
 }

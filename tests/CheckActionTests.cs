@@ -75,5 +75,7 @@ public class CheckActionTests : Scene
         Assert.Equal(Color.yellow, next.statusImg.color);
         Assert.Null(GameObject.Find("Highlighter"));
         Assert.True(Mat().color.a >= 1);
+        Assert.Equal(2000, Mat().renderQueue);
+        Assert.Equal(2, check.timeToWatch);
     }
 }

@@ -23,6 +23,7 @@ public class GetMeshInfoTests : Scene
         v.AddRange(new[] { new Vector3(.1f, .09f, 0), new Vector3(.102f, .09f, 0), new Vector3(.1f, .1f, 0) });
         t.AddRange(new[] { 32, 33, 34 });
         var plate = new GameObject("plate");
+        plate.transform.position = new Vector3(-1, -1, -1);
         plate.AddComponent<MeshFilter>().mesh = new Mesh { vertices = v.ToArray(), triangles = t.ToArray() };
         plate.AddComponent<MeshRenderer>();
         var g = plate.AddComponent<GetMeshInfo>();
@@ -37,10 +38,14 @@ public class GetMeshInfoTests : Scene
         for (int i = 0; i < 2; i++)
         {
             var s = h.GetChild(i);
-            Assert.True(!s.gameObject.activeSelf && s.position == v[16 * i] - new Vector3(.005f - i * .001f, 0, 0));
+            Assert.True(!s.gameObject.activeSelf && s.position == v[16 * i] - Vector3.one - new Vector3(.005f - i * .001f, 0, 0));
             Assert.Equal(.01f - i * .002f, s.lossyScale.x, 5);
         }
         Host.DrawGizmos();
         Assert.Equal(Enumerable.Range(0, 8), Gizmos.lines.Select(l => v.IndexOf(l.to) % 16).Distinct().OrderBy(i => i));
+
+        g.HoleSize = 0;
+        typeof(GetMeshInfo).GetMethod("GetInfo", (System.Reflection.BindingFlags)36).Invoke(g, null);
+        Assert.Equal(4, h.childCount);
     }
 }

@@ -4,18 +4,22 @@ using Xunit;
 
 public class GroundItemResetterTests : Scene
 {
-    static void Floor()
+    static GameObject Floor()
     {
         var floor = new GameObject("floor");
         floor.AddComponent<BoxCollider>().isTrigger = true;
         floor.AddComponent<GroundItemResetter>();
+        return floor;
     }
 
     [Fact]
     public void ItemOnTheFloorIsBackWhereItStartedWithinHalfASecond()
     {
         Level.SignIn();
-        Floor();
+        var floor = Floor();
+        Host.Frame();
+        floor.SetActive(false);
+        floor.SetActive(true);
         var item = Level.Throwable("cup", new Vector3(0, 3, 0));
         Host.Frame();
         item.transform.position = Vector3.zero;

@@ -35,7 +35,9 @@ public class RuntimeCADLoaderTests : Scene
     public void StlBecomesStagedMeshYZSwappedStepInvalidModel()
     {
         loader.LoadUploadedModel(Stl, "C:\\a.STL");
-        Assert.Equal(new Vector3(1, 3, 2), Staged().GetComponent<MeshFilter>().mesh.vertices[1]);
+        var mesh = Staged().GetComponent<MeshFilter>().mesh;
+        Assert.Equal(new Vector3(1, 3, 2), mesh.vertices[1]);
+        Assert.Equal(new[] { 2, 1, 0 }, mesh.triangles);
         loader.LoadUploadedModel(new byte[1], "p.step");
         Assert.Equal("Invalid model", PopupManager.instance.GetComponentInChildren<Text>().text);
     }

@@ -39,6 +39,7 @@ public class SavedUserTests : Scene
         start.Play();
         saved.QuizAnswered(true, "q1", 3);
         LevelEditorOnLoaded.instance.Load("L2", "[]");
+        saved.currentUser = new UserManager.User { Username = "trainee" };
         saved.LevelStarted();
         saved.QuizAnswered(false, "q2", 4);
         Host.Reset();

@@ -85,5 +85,10 @@ public class ShowHideActionTests : Scene
         var loaded = new ShowHideAction(info, default);
         Assert.False(loaded.Show);
         Assert.Equal(hash, loaded.selectedHash);
+
+        node.selectedHash = hash;
+        Object.DestroyImmediate(box);
+        node.SetActualState();
+        node.RestoreOriginalState();
     }
 }

@@ -61,5 +61,12 @@ public class YesNoPopupManagerTests : Scene
         noButton.Invoke();
         yesButton.Invoke();
         Assert.Equal((1, 1), (yes, no));
+
+        m.InvokeOnNo(() => m.InvokeOnYes(() => { m.ShowPopup("a", "b"); m.InvokeOnNo(() => no++); }));
+        noButton.Invoke();
+        yesButton.Invoke();
+        Assert.True(Get<GameObject>(m, "popupWindow").activeSelf);
+        noButton.Invoke();
+        Assert.Equal((1, 2), (yes, no));
     }
 }

@@ -30,6 +30,7 @@ public sealed class GameObject : Object
     internal void SetOff(bool v) => off = v;
     public void SetActive(bool value)
     {
+        if (destroyed) throw new MissingReferenceException(name + " has been destroyed");
         if (off != value) return;
         off = !value;
         Refresh();

@@ -145,3 +145,9 @@ public class Object
         return r;
     }
 }
+
+/// Thrown when a destroyed object is used.
+public class MissingReferenceException : Exception
+{
+    public MissingReferenceException(string message) : base(message) { }
+}
