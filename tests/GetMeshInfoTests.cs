@@ -31,7 +31,8 @@ public class GetMeshInfoTests : Scene
         g.DrawTheTriangles();
         Assert.True(Abs(g.distanceAB - 15) < 1e-3 && g.TesztC == new Vector3(70, 50, 0));
 
-        typeof(GetMeshInfo).GetMethod("GetInfo", (System.Reflection.BindingFlags)36).Invoke(g, null);
+        void GetInfo() => typeof(GetMeshInfo).GetMethod("GetInfo", (System.Reflection.BindingFlags)36).Invoke(g, null);
+        GetInfo();
 
         var h = plate.transform;
         Assert.Equal(2, h.childCount);
@@ -45,7 +46,7 @@ public class GetMeshInfoTests : Scene
         Assert.Equal(Enumerable.Range(0, 8), Gizmos.lines.Select(l => v.IndexOf(l.to) % 16).Distinct().OrderBy(i => i));
 
         g.HoleSize = 0;
-        typeof(GetMeshInfo).GetMethod("GetInfo", (System.Reflection.BindingFlags)36).Invoke(g, null);
+        GetInfo();
         Assert.Equal(4, h.childCount);
     }
 }
