@@ -136,8 +136,8 @@ public class RuntimeCADLoader : MonoBehaviour
         // Coordinates are converted with Y and Z swapped, so the model's up axis becomes Unity's
         // up axis. The swap mirrors the model, so the index order is reversed to keep the
         // triangles facing outward.
-        mesh.vertices = model.Vertices.Select<AForge.Math.Vector3, UnityEngine.Vector3>(new Func<AForge.Math.Vector3, UnityEngine.Vector3>(ToUnity)).ToArray<UnityEngine.Vector3>();
-        mesh.triangles = model.Triangles.Reverse<int>().ToArray<int>();
+        mesh.vertices = model.Vertices.Select(ToUnity).ToArray();
+        mesh.triangles = model.Triangles.Reverse().ToArray();
 
 
         mesh.RecalculateNormals();
@@ -148,26 +148,26 @@ public class RuntimeCADLoader : MonoBehaviour
     {
         Mesh mesh = gameObject.transform.GetComponent<MeshFilter>().mesh;
 
-        mesh.vertices = model.Vertices.Select<AForge.Math.Vector3, UnityEngine.Vector3>(new Func<AForge.Math.Vector3, UnityEngine.Vector3>(ToUnity)).ToArray<UnityEngine.Vector3>();
-        mesh.triangles = model.Triangles.Reverse<int>().ToArray<int>();
+        mesh.vertices = model.Vertices.Select(ToUnity).ToArray();
+        mesh.triangles = model.Triangles.Reverse().ToArray();
 
         mesh.RecalculateNormals();
         gameObject.GetComponent<MeshFilter>().mesh = mesh;
         gameObject.transform.position = ToUnity(model.Position);
-        float num;
-        float num2;
-        float num3;
+        float pitch;
+        float yaw;
+        float roll;
         // The out values map pitch to x, yaw to y and roll to z, then are converted from radians
         // to degrees for Unity's Euler angles.
-        model.Rotation.ExtractYawPitchRoll(out num2, out num, out num3);
-        num *= Mathf.Rad2Deg;
-        num2 *= Mathf.Rad2Deg;
-        num3 *= Mathf.Rad2Deg;
+        model.Rotation.ExtractYawPitchRoll(out yaw, out pitch, out roll);
+        pitch *= Mathf.Rad2Deg;
+        yaw *= Mathf.Rad2Deg;
+        roll *= Mathf.Rad2Deg;
         gameObject.transform.rotation = UnityEngine.Quaternion.Euler(new UnityEngine.Vector3
         {
-            y = num2,
-            x = num,
-            z = num3
+            y = yaw,
+            x = pitch,
+            z = roll
         });
     }
 
