@@ -90,15 +90,15 @@ public class StartAction : ActionObject
     {
         try
         {
-            var a = Controller.Instance.GetConnectionByEndPointId(GetInput(0));
-            var b = Controller.Instance.GetActionByInOut(a.fromId);
+            var connection = Controller.Instance.GetConnectionByEndPointId(GetInput(0));
+            var source = Controller.Instance.GetActionByInOut(connection.fromId);
             GameObject go = null;
 
-            if (b is GameObjectAction action)
+            if (source is GameObjectAction action)
                 go = action.GetGameObject();
-            if (b is WeldAction wAction)
+            if (source is WeldAction wAction)
                 go = wAction.GetGameObject();
-            if (b is ToolAction tAction)
+            if (source is ToolAction tAction)
                 go = tAction.GetGameObject();
             return go;
         }
@@ -116,20 +116,20 @@ public class StartAction : ActionObject
     {
         try
         {
-            Connection[] a = Controller.Instance.GetConnectionsByEndPointId(GetInput(1));
+            Connection[] connections = Controller.Instance.GetConnectionsByEndPointId(GetInput(1));
 
             List<GameObject> gos = new List<GameObject>();
 
-            foreach (var item in a)
+            foreach (var connection in connections)
             {
-                var b = Controller.Instance.GetActionByInOut(item.fromId);
+                var source = Controller.Instance.GetActionByInOut(connection.fromId);
                 GameObject go = null;
 
-                if (b is GameObjectAction action)
+                if (source is GameObjectAction action)
                     go = action.GetGameObject();
-                if (b is WeldAction wAction)
+                if (source is WeldAction wAction)
                     go = wAction.GetGameObject();
-                if (b is ToolAction tAction)
+                if (source is ToolAction tAction)
                     go = tAction.GetGameObject();
                 gos.Add(go);
             }

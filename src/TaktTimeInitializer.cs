@@ -38,13 +38,13 @@ public class TaktTimeInitializer : MonoBehaviour
             if (!Blacklisted(item.actionType))
             {
                 ActionObject action = Controller.Instance.GetActionById(item.actionName);
-                var conn = Controller.Instance.GetConnectionsByEndPointId(action.outPuts[0].name);
+                var connections = Controller.Instance.GetConnectionsByEndPointId(action.outPuts[0].name);
                 // Steps that feed a "Waiter" action get no row of their own.
                 var hasWaiter = false;
-                foreach (var item2 in conn)
+                foreach (var connection in connections)
                 {
-                    var conn2 = Controller.Instance.GetActionByInOut(item2.toId);
-                    if (conn2.action.Contains("Waiter"))
+                    var target = Controller.Instance.GetActionByInOut(connection.toId);
+                    if (target.action.Contains("Waiter"))
                     {
                         hasWaiter = true;
                     }
