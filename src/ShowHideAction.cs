@@ -80,12 +80,12 @@ public class ShowHideAction : ActionObject, ISerializable
             return;
         // Records whether a preview asset already existed so the preview is re-initialised and not
         // initialised twice.
-        bool a = gop.asset != null;
+        bool wasntNull = gop.asset != null;
         gop.asset = go;
         if (!gop.enabled)
             gop.enabled = true;
 
-        if (a)
+        if (wasntNull)
         {
             gop.ReInitialize();
         }
@@ -156,7 +156,7 @@ public class ShowHideAction : ActionObject, ISerializable
         if (hash == "")
             return;
 
-        bool a = gop.asset != null;
+        bool wasntNull = gop.asset != null;
         gop.asset = pb_MonoBehaviourSingleton<HashingManager>.instance
             .GetGOFromHash(hash);
         // Returns before touching selectedGO when the hash resolves to nothing, so the previous
@@ -167,7 +167,7 @@ public class ShowHideAction : ActionObject, ISerializable
         if (!gop.enabled)
             gop.enabled = true;
 
-        if (a)
+        if (wasntNull)
         {
             gop.ReInitialize();
         }
