@@ -74,8 +74,8 @@ public class ScreneCapture : MonoBehaviour {
     {
         
         
-        IntPtr gameuHandle = FindWindow("UnityWndClass", "VR Skills Toolkit");
-        using Bitmap bmp = CaptureWindow(gameuHandle);
+        IntPtr gameHandle = FindWindow("UnityWndClass", "VR Skills Toolkit");
+        using Bitmap bmp = CaptureWindow(gameHandle);
         Texture2D texture = new Texture2D(90,90);
         // convert bmp to texture2d
 
@@ -110,7 +110,7 @@ public class ScreneCapture : MonoBehaviour {
         StartCoroutine(ScreenRefresher());
     }
     bool Reloading = true;
-    float i = 1f;
+    float refreshDelay = 1f;
     /// <summary>
     /// Averages over 10 samples, then trims back to 9, so each later frame averages the last 10. At
     /// a steady 16.7 ms per frame, avgFPS is about 60.
@@ -130,7 +130,7 @@ public class ScreneCapture : MonoBehaviour {
             }
             sum /= fpsQueue.Count;
 
-            avgFPS = (float)sum;
+            avgFPS = sum;
             while (fpsQueue.Count > 9)
             {
                 fpsQueue.Dequeue();
@@ -149,14 +149,14 @@ public class ScreneCapture : MonoBehaviour {
         {
             if (avgFPS >= 40)
             {
-                i-= 0.02f;
+                refreshDelay-= 0.02f;
             }
-            if (avgFPS < 40 && i < 1)
+            if (avgFPS < 40 && refreshDelay < 1)
             {
-                i += 0.02f;
+                refreshDelay += 0.02f;
             }
             ApplyTexture();
-            yield return new WaitForSeconds(i);
+            yield return new WaitForSeconds(refreshDelay);
             
         }
     }

@@ -24,7 +24,7 @@ public class ScreneCaptureTests : Scene
     {
         for (int k = 0; k < fast + slow; k++) Host.Frame(k < fast ? 1f / 64 : 1f / 16);
         s.Start();
-        return (float)typeof(ScreneCapture).GetField("i", (System.Reflection.BindingFlags)36).GetValue(s);
+        return (float)typeof(ScreneCapture).GetField("refreshDelay", (System.Reflection.BindingFlags)36).GetValue(s);
     }
 
     [Fact]
