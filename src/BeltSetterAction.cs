@@ -46,9 +46,7 @@ public class BeltSetterAction : ActionObject, ISerializable
 		value = value.Replace('.', numberFormatInfo.CurrencyDecimalSeparator[0]);
 		// Convert.ToSingle throws on text that is not a number after the replacement, leaving
 		// stopTime unchanged.
-		float x = Convert.ToSingle(value, currentCulture);
-		
-		stopTime = x;
+		stopTime = Convert.ToSingle(value, currentCulture);
 	}
 	
 	public void SetStopInterval(string value)
@@ -65,9 +63,7 @@ public class BeltSetterAction : ActionObject, ISerializable
 		value = value.Replace(',', numberFormatInfo.CurrencyDecimalSeparator[0]);
 		value = value.Replace('.', numberFormatInfo.CurrencyDecimalSeparator[0]);
 		// An invalid string throws here and stopInterval keeps its previous value.
-		float x = Convert.ToSingle(value, currentCulture);
-		
-		stopInterval = x;
+		stopInterval = Convert.ToSingle(value, currentCulture);
 	}
 
 	public BeltSetterAction(SerializationInfo info, StreamingContext context) : base(info, context)
