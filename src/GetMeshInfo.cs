@@ -89,7 +89,7 @@ public class GetMeshInfo : MonoBehaviour
         holeDiameter.Clear();
 
         float[] MeshMaxSize = {size.size.x, size.size.y, size.size.z};
-        biggestSizeOfTheModel = MeshMaxSize.Max<float>();
+        biggestSizeOfTheModel = MeshMaxSize.Max();
 
         // Walks the index buffer one triangle at a time; each triangle's shortest edge becomes a
         // candidate hole segment once it passes the size filter.

@@ -84,13 +84,13 @@ public class ResultCanvas : MonoBehaviour
                     // rows.
                     if (row % 2 == 0 || row == 0)
                     {
-                        go = (GameObject)Instantiate(newColumn, parent);
+                        go = Instantiate(newColumn, parent);
 
                     }
                     statisticHelper = go.GetComponent<StatisticHelper>();
                     // The column's row template is cloned beside itself, and the clone is
                     // activated.
-                    GameObject rowObject = (GameObject)Instantiate(statisticHelper.newRow, statisticHelper.newRow.transform.parent);
+                    GameObject rowObject = Instantiate(statisticHelper.newRow, statisticHelper.newRow.transform.parent);
                     rowObject.gameObject.SetActive(true);
                     row++;
                     var rc = rowObject.GetComponentInChildren<ResultCanvasHelper>();
