@@ -97,7 +97,7 @@ public class SerialControllerBytes : MonoBehaviour
 
 		// Read a message from the SerialThreadBytes, if available
 		object message = serialThread.ReadMessage();
-		string message1 = "";
+		string messageText = "";
 		string payloadstring = message as string;
 		byte[] payloadbytes = message as byte[];
 		if (payloadbytes != null)
@@ -121,18 +121,18 @@ public class SerialControllerBytes : MonoBehaviour
 
 		// Non-string payloads fall back to ToString, and a null message becomes an empty string
 		// that ends the frame below.
-		message1 = payloadstring ?? (message ?? "").ToString();
+		messageText = payloadstring ?? (message ?? "").ToString();
 
-		if (string.IsNullOrEmpty(message1))
+		if (string.IsNullOrEmpty(messageText))
 			return;
 
 		// Send message to the object that receives messages from the serial port.
-		if (ReferenceEquals(message1, SERIAL_DEVICE_CONNECTED))
+		if (ReferenceEquals(messageText, SERIAL_DEVICE_CONNECTED))
 			messageListener.SendMessage("OnConnectionEvent", true);
-		else if (ReferenceEquals(message1, SERIAL_DEVICE_DISCONNECTED))
+		else if (ReferenceEquals(messageText, SERIAL_DEVICE_DISCONNECTED))
 			messageListener.SendMessage("OnConnectionEvent", false);
 		else
-			messageListener.SendMessage("OnMessageArrived", message1);
+			messageListener.SendMessage("OnMessageArrived", messageText);
 	}
 
 	// Helper function for getting the buffer with byte type
