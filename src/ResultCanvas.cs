@@ -235,11 +235,11 @@ public class ResultCanvas : MonoBehaviour
     /// </summary>
     public void ClearRows()
     {
-        foreach (var vrAction in rowList)
+        foreach (var rowHelper in rowList)
         {
-            if (vrAction && vrAction.gameObject)
+            if (rowHelper && rowHelper.gameObject)
             {
-                Destroy(vrAction.gameObject);
+                Destroy(rowHelper.gameObject);
             }
         }
     }
