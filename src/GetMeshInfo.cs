@@ -285,15 +285,15 @@ public class GetMeshInfo : MonoBehaviour
                             HoleCoord.Add(HoleValue[i]);
                         }
 
-                        float test = Vector3.Distance(HoleValue[j], HoleValue[i]);
+                        float pairDistance = Vector3.Distance(HoleValue[j], HoleValue[i]);
                         // Pairs at a distance already stored are skipped, so only the first pair
                         // found at each distance is kept.
-                        if (!maxDistances.ContainsKey(test))
+                        if (!maxDistances.ContainsKey(pairDistance))
                         {
                             bool safeMap = false;
                             try
                             {
-                                if (maxDistances[test] != null)
+                                if (maxDistances[pairDistance] != null)
                                 {
                                     safeMap = true;
                                 }
@@ -303,7 +303,7 @@ public class GetMeshInfo : MonoBehaviour
 
                             if (!safeMap)
                             {
-                                maxDistances.Add(test, new List<Vector3>() { HoleValue[j], HoleValue[i] });
+                                maxDistances.Add(pairDistance, new List<Vector3>() { HoleValue[j], HoleValue[i] });
                             }
 
                         }
